@@ -139,6 +139,7 @@ public class GameObject : Object {
 
 	public static GameObject Find (string name) { return Engine.Objects.Find(o => o.name == name && o.activeInHierarchy); }
 	public T GetComponent<T> () where T : Component { return components.OfType<T>().FirstOrDefault(); }
+	public T[] GetComponents<T> () where T : Component { return components.OfType<T>().ToArray(); }
 	public T AddComponent<T> () where T : Component { return (T)AddComponent(typeof(T)); }
 	public Component AddComponent (string type) { return AddComponent(typeof(Object).Assembly.GetType("UnityEngine." + type) ?? typeof(Object).Assembly.GetType(type)); }
 	public Component AddComponent (Type type) {
