@@ -242,11 +242,11 @@ public class MonoBehaviour : Behaviour {
 
 public class GUITexture : Behaviour {}
 
+// Plays for 0.1 s.
 public class ParticleSystem : Component {
-	public float duration = 0.1f;
 	float end = -1;
 	public bool isPlaying { get { return Time.time < end; } }
-	public void Play () { end = Time.time + duration; }
+	public void Play () { end = Time.time + 0.1f; }
 }
 
 public class AudioClip : Object {
@@ -283,9 +283,9 @@ public class Camera : Behaviour {
 }
 
 public class Collider : Component {
-	public Vector3 center, size = new Vector3(1, 1, 1);
-	internal Vector3 min { get { return transform.position + center - size * 0.5f; } }
-	internal Vector3 max { get { return transform.position + center + size * 0.5f; } }
+	public Vector3 size = new Vector3(1, 1, 1);
+	internal Vector3 min { get { return transform.position - size * 0.5f; } }
+	internal Vector3 max { get { return transform.position + size * 0.5f; } }
 	internal static IEnumerable<Collider> Active () {
 		return Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>());
 	}
@@ -348,7 +348,7 @@ public class CharacterController : Component {
 
 // The host's calls: Frame runs one frame, Clear empties the scene.
 public static class Engine {
-	public class Call {
+	internal class Call {
 		public MonoBehaviour Behaviour;
 		public string Method;
 		public float At;
