@@ -141,18 +141,19 @@ public class Scene {
 		return Status();
 	}
 	
+	// A command that takes no time runs one frame.
 	void Run (string[] a) {
 		float s;
 		switch (a[0]) {
 		case "wait":
 			Frames(Number(a[1]));
-			break;
+			return;
 		case "key":
 			s = Number(a[2]);
 			Input.Held.Add(a[1]);
 			Frames(s);
 			Input.Held.Remove(a[1]);
-			break;
+			return;
 		case "stick":
 			Vector2 stick = new Vector2(Number(a[1]), Number(a[2]));
 			s = Number(a[3]);
@@ -162,48 +163,42 @@ public class Scene {
 			Frames(s);
 			GameCtrl.JoystickS.position = new Vector2();
 			Application.platform = platform;
-			break;
+			return;
 		case "fire":
 			s = Number(a[1]);
 			FireBtn.SendMessage("OnPress", true);
 			Frames(s);
 			FireBtn.SendMessage("OnPress", false);
-			break;
+			return;
 		case "press":
 			Hud.GameInBtnClick(a[1]);
-			Frames(0);
 			break;
 		case "slider":
 			Hud.CameraFovSlider.sliderValue = Number(a[1]);
 			Hud.DoCameraFovS();
-			Frames(0);
 			break;
 		case "resume":
 			UIGamePause.instance.ShowPauseUI(false);
-			Frames(0);
 			break;
 		case "back":
 			Input.Down.Add("Escape");
-			Frames(0);
 			break;
 		case "exit":
 			UIGameExit.instance.ExitUIBtnClick(a[1]);
-			Frames(0);
 			break;
 		case "hit":
 			PlayerObj.SendMessage("ApplyDamage", Number(a[1]));
-			Frames(0);
 			break;
 		case "video":
 			if (a[1] != "yes" && a[1] != "no")
 				throw new FormatException();
 			Messenger<bool>.Broadcast("ReviveVideoBack", a[1] == "yes");
-			Frames(0);
 			break;
 		case "set":
 			Set(a[1], a[2]);
-			break;
+			return;
 		}
+		Frames(0);
 	}
 	
 	// A Data field, as the menus outside these scripts set it.

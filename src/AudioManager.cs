@@ -23,7 +23,7 @@ public class AudioManager : MonoBehaviour {
 		footStepSrc = gameObject.AddComponent("AudioSource") as AudioSource;
 	}
 	
-	private void PlaySound(AudioSource src,AudioClip clip){
+	public void PlaySound(AudioSource src,AudioClip clip){
 		if(!Data.ShenyinKai)
 			return;
 		src.clip = clip;

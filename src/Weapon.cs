@@ -44,21 +44,14 @@ public class Weapon : MonoBehaviour {
 	}
 	
 	void ShootSound(){
-		PlaySound(ShootClip);
+		AudioManager.instance.PlaySound(audioSrc,ShootClip);
 	}
 	
 	void ReloadSound(){
-		PlaySound(ReloadClip);
+		AudioManager.instance.PlaySound(audioSrc,ReloadClip);
 	}
 	
 	void BoltpullSound(){
-		PlaySound(BoltpullClip);
-	}
-	
-	private void PlaySound(AudioClip clip){
-		if(!Data.ShenyinKai)
-			return;
-		audioSrc.clip = clip;
-		audioSrc.Play();
+		AudioManager.instance.PlaySound(audioSrc,BoltpullClip);
 	}
 }
