@@ -30,6 +30,7 @@ public class UIGameIn : MonoBehaviour {
 	float startCameraFovV;
 	Player player;
 	float timeTemp = 0;
+	float medicalTimeTemp = 0;
 	float switchWeaponTime = 0;
 	
 	float playGameTime;
@@ -80,16 +81,16 @@ public class UIGameIn : MonoBehaviour {
 			SwitchBtn.gameObject.SetActive(true);
 			PauseBtn.gameObject.SetActive(true);
 		}
-		SpriteColorBlink(MedicalSprite,Data.YaoXiangShu);
+		SpriteColorBlink(MedicalSprite,Data.YaoXiangShu,ref medicalTimeTemp);
 		// Weapon 11 blinks the grenade icon instead of the clip icon.
 		if(Data.ShiYongQiang == 11){
-			SpriteColorBlink(GrenadeSprite,Data.DanHeShangXian[Data.ShiYongQiang]);
+			SpriteColorBlink(GrenadeSprite,Data.DanHeShangXian[Data.ShiYongQiang],ref timeTemp);
 		} else {
-			SpriteColorBlink(ClipSprite,Data.DanHeShangXian[Data.ShiYongQiang]);
+			SpriteColorBlink(ClipSprite,Data.DanHeShangXian[Data.ShiYongQiang],ref timeTemp);
 		}
 	}
 	
-	public void SpriteColorBlink (UISprite ss,int count){
+	public void SpriteColorBlink (UISprite ss,int count,ref float timeTemp){
 		if(count<=0){
 			// Toggles red and white every 0.5 seconds while count is zero or less.
 			if(Time.time-timeTemp>0.5f){
@@ -101,7 +102,7 @@ public class UIGameIn : MonoBehaviour {
 				}
 			}
 		} else {
-			// Once any blink has run, a positive count resets the sprite to white.
+			// Once this timer's blink has run, a positive count resets the sprite to white.
 			if(timeTemp != 0){
 				ss.color = Color.white;
 			}

@@ -189,13 +189,14 @@ public class GameTests {
 	[Fact]
 	public void EmptySuppliesBlinkAndTurnWhiteWhenBought () {
 		Data.DanHeShangXian[0] = 0;
+		Data.YaoXiangShu = 0;
 		Do("wait 1");
 		Assert.Equal(Color.red, s.Hud.ClipSprite.color);
+		Assert.Equal(Color.red, s.Hud.MedicalSprite.color);
 		Do("wait 0.3");
 		Assert.Equal(Color.white, s.Hud.ClipSprite.color);
 		Do("wait 0.3", "press ClipBtn");
 		Assert.Equal(Color.white, s.Hud.ClipSprite.color);
-		Assert.Equal(Color.white, s.Hud.MedicalSprite.color);
 	}
 	
 	[Fact]
