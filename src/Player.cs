@@ -97,6 +97,7 @@ public class Player : MonoBehaviour {
 		enableShoot = false;
 		isDraw = true;
 		isSight = false;
+		isReload = false;
 		if(Data.ShiYongQiang != 11)
 			BroadcastMessage("BoltpullSound");
 	}

@@ -132,11 +132,12 @@ public class GameTests {
 	public void SwitchCyclesOnceASecondAndNotAfterGameOver () {
 		Do("wait 1.1", "press GrenadeBtn", "press SwitchBtn", "press SwitchBtn");
 		Assert.Equal(0, Data.ShiYongQiang);
-		Do("wait 1.1", "press SwitchBtn", "key w 0.3");
+		Do("wait 1.1", "fire 0.2", "press ReloadBtn", "press SwitchBtn", "key w 0.3");
 		Assert.Equal(9, Data.ShiYongQiang);
 		Assert.Equal(0, Pos.z);
 		Do("wait 1.1", "press SwitchBtn");
 		Assert.Equal(12, Data.ShiYongQiang);
+		Assert.Equal(3, Data.DanHeShangXian[9]);
 		Do("wait 1.1", "press SwitchBtn");
 		Assert.Equal(0, Data.ShiYongQiang);
 		Do("hit 100", "wait 1.1", "press SwitchBtn");
