@@ -14,8 +14,8 @@ public class Player : MonoBehaviour {
 	private float squatMoveSpeed = 2.5f;
 	private float moveSpeed = 5f;
 	
-	private static GUITexture armGuiTextures0;
-	private static GUITexture armGuiTextures1;
+	private static GUITexture aimGuiTextures0;
+	private static GUITexture aimGuiTextures1;
 	
 	public Transform MuzzlePos;
 
@@ -72,8 +72,8 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	public void initPlay(){
 		
-		armGuiTextures0 = GameController.instance.AimTexture1;
-		armGuiTextures1 = GameController.instance.AimTexture2;
+		aimGuiTextures0 = GameController.instance.AimTexture1;
+		aimGuiTextures1 = GameController.instance.AimTexture2;
 		
 		//	begin get aim vec3
 		aimSightVec3.x = Screen.width * 0.5f;
@@ -272,8 +272,8 @@ public class Player : MonoBehaviour {
 			Camera.mainCamera.fov = Data.ShiJiao;
 			sightObj.SetActiveRecursively(true);
 			WeaponObject.SetActiveRecursively(false);
-			armGuiTextures0.enabled = false;
-			armGuiTextures1.enabled = false;
+			aimGuiTextures0.enabled = false;
+			aimGuiTextures1.enabled = false;
 			// Fire is enabled when zooming in, so a scoped shot is possible right away.
 			enableShoot = true;
 		}else{
@@ -473,11 +473,11 @@ public class Player : MonoBehaviour {
 	private void ShowAim(){
 		// The second crosshair is shown for 0.2 s after each shot.
 		if(Time.time - startShootTime >= 0.2f){
-			armGuiTextures1.enabled = false;
-			armGuiTextures0.enabled = true;
+			aimGuiTextures1.enabled = false;
+			aimGuiTextures0.enabled = true;
 		}else{
-			armGuiTextures0.enabled = false;
-			armGuiTextures1.enabled = true;
+			aimGuiTextures0.enabled = false;
+			aimGuiTextures1.enabled = true;
 		}
 	}
 	
