@@ -367,8 +367,7 @@ public class Player : MonoBehaviour {
 		if(Data.ShiYongQiang != 11){ //发射子弹
 			if(!isSight){
 				if(!MuzzlePos){
-					GameObject muzzleGame = GameObject.Find("shootPos");
-					MuzzlePos = muzzleGame.transform;
+					MuzzlePos = GameObject.Find("shootPos").transform;
 				}
 				FireEffect.transform.position = MuzzlePos.position;
 				FireEffect.transform.rotation = MuzzlePos.rotation;
