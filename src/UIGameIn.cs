@@ -90,21 +90,21 @@ public class UIGameIn : MonoBehaviour {
 		}
 	}
 	
-	public void SpriteColorBlink (UISprite ss,int count,ref float timeTemp){
+	public void SpriteColorBlink (UISprite sprite,int count,ref float blinkTime){
 		if(count<=0){
 			// Toggles red and white every 0.5 seconds while count is zero or less.
-			if(Time.time-timeTemp>0.5f){
-				timeTemp = Time.time;
-				if(ss.color == Color.white){
-					ss.color = Color.red;
+			if(Time.time-blinkTime>0.5f){
+				blinkTime = Time.time;
+				if(sprite.color == Color.white){
+					sprite.color = Color.red;
 				} else {
-					ss.color = Color.white;
+					sprite.color = Color.white;
 				}
 			}
 		} else {
 			// Once this timer's blink has run, a positive count resets the sprite to white.
-			if(timeTemp != 0){
-				ss.color = Color.white;
+			if(blinkTime != 0){
+				sprite.color = Color.white;
 			}
 		}
 	}
