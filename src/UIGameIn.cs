@@ -74,12 +74,12 @@ public class UIGameIn : MonoBehaviour {
 		// The active checks make these calls run only when the scope state changes.
 		if(Player.isSight == true && CameraFovSlider.gameObject.active == false){
 			CameraFovSlider.gameObject.SetActive(true);
-			SwitchBtn.gameObject.SetActive(false);
-			PauseBtn.gameObject.SetActive(false);
+			SwitchBtn.SetActive(false);
+			PauseBtn.SetActive(false);
 		} else if(Player.isSight  == false && CameraFovSlider.gameObject.active == true){
 			CameraFovSlider.gameObject.SetActive(false);
-			SwitchBtn.gameObject.SetActive(true);
-			PauseBtn.gameObject.SetActive(true);
+			SwitchBtn.SetActive(true);
+			PauseBtn.SetActive(true);
 		}
 		SpriteColorBlink(MedicalSprite,Data.YaoXiangShu,ref medicalTimeTemp);
 		// Weapon 11 blinks the grenade icon instead of the clip icon.

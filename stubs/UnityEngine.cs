@@ -130,7 +130,6 @@ public class GameObject : Object {
 		Engine.Objects.Add(this);
 		transform = AddComponent<Transform>();
 	}
-	public GameObject gameObject { get { return this; } }
 	public bool active { get { return activeSelf; } }
 	public bool activeInHierarchy { get { return activeSelf && (!transform.parent || transform.parent.gameObject.activeInHierarchy); } }
 	public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
